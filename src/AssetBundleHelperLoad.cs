@@ -96,3 +96,105 @@ public class LoadedAssetBundle
         m_ReferencedCount = 1;
     }
 }
+
+/// <summary>
+/// Waits for the bundle and its dependencies through AssetBundleManager.GetLoadedAssetBundle,
+/// then loads the asset from it. Done when the asset request is done, or when a download failed.
+/// </summary>
+public class AssetBundleLoadAssetOperationFull : AssetBundleLoadAssetOperation
+{
+    protected string m_AssetBundleName;
+    protected string m_AssetName;
+    protected string m_DownloadingError;
+    protected System.Type m_Type;
+    protected AssetBundleRequest m_Request = null;
+
+    public AssetBundleLoadAssetOperationFull(string bundleName, string assetName, System.Type type)
+    {
+        m_AssetBundleName = bundleName;
+        m_AssetName = assetName;
+        m_Type = type;
+    }
+
+    public override T GetAsset<T>()
+    {
+        if (m_Request != null && m_Request.isDone)
+        {
+            return m_Request.asset as T;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Returns true while AssetBundleManager must keep calling it.
+    /// </summary>
+    public override bool Update()
+    {
+        if (m_Request != null)
+        {
+            return false;
+        }
+        LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError);
+        if (bundle != null)
+        {
+            m_Request = bundle.m_AssetBundle.LoadAssetAsync(m_AssetName, m_Type);
+            return false;
+        }
+        return m_DownloadingError == null;
+    }
+
+    public override bool IsDone()
+    {
+        if (m_Request == null && m_DownloadingError != null)
+        {
+            Debug.LogError(m_DownloadingError);
+            return true;
+        }
+        return m_Request != null && m_Request.isDone;
+    }
+}
+
+/// <summary>
+/// Waits for the bundle like AssetBundleLoadAssetOperationFull, then loads the scene it holds.
+/// </summary>
+public class AssetBundleLoadLevelOperation : AssetBundleLoadOperation
+{
+    protected string m_AssetBundleName;
+    protected string m_LevelName;
+    protected bool m_IsAdditive;
+    protected string m_DownloadingError;
+    protected AsyncOperation m_Request;
+
+    public AssetBundleLoadLevelOperation(string assetbundleName, string levelName, bool isAdditive)
+    {
+        m_AssetBundleName = assetbundleName;
+        m_LevelName = levelName;
+        m_IsAdditive = isAdditive;
+    }
+
+    public override bool Update()
+    {
+        if (m_Request != null)
+        {
+            return false;
+        }
+        LoadedAssetBundle bundle = AssetBundleManager.GetLoadedAssetBundle(m_AssetBundleName, out m_DownloadingError);
+        if (bundle != null)
+        {
+            m_Request = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(m_LevelName,
+                m_IsAdditive ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
+            return false;
+        }
+        return m_DownloadingError == null;
+    }
+
+    public override bool IsDone()
+    {
+        if (m_Request == null && m_DownloadingError != null)
+        {
+            Debug.LogError(m_DownloadingError);
+            return true;
+        }
+        return m_Request != null && m_Request.isDone;
+    }
+}

@@ -186,7 +186,11 @@ public class StartApp : MonoBehaviour { // Singleton instance
 			m_luaS.Start ();
 			// Bindings are registered before DoFile, so "launcher" can reach the wrapped C# types.
 			LuaBinder.Bind (m_luaS);
+			m_luaS.ScriptLoader = LoadScriptBundle;
 			m_luaS.DoFile ("launcher");
+			luaUpdateFunc = m_luaS.GetFunction ("Update");
+			luaLateUpdateFunc = m_luaS.GetFunction ("LateUpdate");
+			luaFixedUpdateFunc = m_luaS.GetFunction ("FixedUpdate");
 		}
 	}
 
