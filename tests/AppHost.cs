@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using LuaInterface;
 using UnityEngine;
@@ -11,12 +13,27 @@ using Xunit;
 static class AppHost
 {
     /// <summary>Lays out the boot scene and steps frames until StartApp has read the image data.</summary>
-    public static GameObject Boot()
+    public static GameObject Boot(bool finish = true)
     {
         LuaHelper.imageConfigData = null;
         GameObject root = BootScene.Build();
-        Assert.True(FrameLoop.RunUntil(() => LuaHelper.imageConfigData != null), "the boot did not finish");
+        bool done = FrameLoop.RunUntil(() => LuaHelper.imageConfigData != null, finish ? 600 : 120);
+        Assert.True(done || !finish, "the boot did not finish");
         return root;
+    }
+
+    /// <summary>Boots with a script bundle of its own: entries under Assets/LuaAssets/, in a fresh persistent folder.</summary>
+    public static GameObject BootWith(params (string name, string code)[] scripts) { return BootWith(true, scripts); }
+    public static GameObject BootWith(bool finish, params (string name, string code)[] scripts)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "arapp-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(dir, "appscripts"));
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(dir, "appscripts", "0b5edd7afaea9e8d7038fb5b38cffa74.Android.script"), ZipArchiveMode.Create))
+            foreach (var s in scripts)
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry("Assets/LuaAssets/" + s.name).Open())) w.Write(s.code);
+        Application.persistentDataPath = dir;
+        try { return Boot(finish); }
+        finally { Application.persistentDataPath = null; }
     }
 
     public static LuaState Lua
