@@ -98,6 +98,7 @@ public class UnityHelper : MonoBehaviour {
     public void TakePhoto(ARCamera.delegateInterceptiontImageAfter afterHandler)
     {
         LogSystem.Log("MainCednterPanel---------OnBtnCaptImageHandler------------------------");
+        takePhotoHandler = afterHandler;
         StartCoroutine(ARCamera.Instance.InterceptImg(afterHandler));
     }
 
@@ -218,11 +219,11 @@ public class UnityHelper : MonoBehaviour {
         // Cancelling first ensures at most one pending Lua call.
         LuaInvokeCanel(null);
         invokerData = param as LuaInvoker;
-        // The error is only logged and execution continues; a null invoker then throws on the next
-        // line.
+        // A missing invoker or a delay that is not positive is logged and nothing is scheduled.
         if (null == invokerData || invokerData.delay <= 0f)
         {
             LogSystem.Log("error :UnityHelper.LuaInvoke  invoker is null");
+            return;
         }
         // Invoke takes the method name as a string, so renaming InvokeMethod breaks scheduling
         // without a compile error.

@@ -1,7 +1,7 @@
 // The start: plays the engine's player and the Android activity that embeds it, and no more. It
 // lays out the boot scene, runs the frame loop at 60 frames a second, prints every call the app
-// makes on the activity (SendAppCommand), and delivers each stdin line "Object Method arg" as
-// UnitySendMessage.
+// makes on the activity (SendAppCommand), and, once the boot has read the image data (or after three
+// seconds), delivers each stdin line "Object Method arg" as UnitySendMessage.
 //
 // Settings: --data DIR, --persistent DIR, --streaming DIR (the engine's dataPath,
 // persistentDataPath and streamingAssetsPath; by default run/Data, run/persistent and
@@ -12,6 +12,8 @@ using UnityEngine;
 
 public static class Program
 {
+    static readonly ManualResetEventSlim booted = new ManualResetEventSlim();
+
     public static int Main(string[] args)
     {
         double seconds = 5;
@@ -32,10 +34,11 @@ public static class Program
         new Thread(ReadCommands) { IsBackground = true }.Start();
 
         BootScene.Build();
-        DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+        DateTime start = DateTime.UtcNow, end = start.AddSeconds(seconds);
         while (DateTime.UtcNow < end && !Application.quitRequested)
         {
             FrameLoop.Step(1f / 60f);
+            if (LuaHelper.imageConfigData != null || DateTime.UtcNow > start.AddSeconds(3)) booted.Set();
             Thread.Sleep(16);
         }
         Console.Out.Flush();
@@ -47,6 +50,7 @@ public static class Program
     /// <summary>Each line "Object Method arg" becomes UnitySendMessage on the next frame.</summary>
     static void ReadCommands()
     {
+        booted.Wait();
         string line;
         while ((line = Console.In.ReadLine()) != null)
         {
