@@ -90,7 +90,7 @@ public class AssetBundleManager : MonoBehaviour
 
         foreach (var dependency in dependencies)
         {
-            if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+            if (m_DownloadingErrors.TryGetValue(dependency, out error))
             {
                 return bundle;
             }
