@@ -24,8 +24,8 @@ public class AudioComponent : MonoBehaviour
         {
             return 0;
         }
-        // AudioSource.time is in seconds.
-        return audioSource.time;
+        // AudioSource.time is in seconds; this returns milliseconds, as ARVideoComponent does.
+        return audioSource.time * 1000f;
     }
 
     public void OnInit(LuaTable _caller, LuaFunction _completeFunc, bool _auto)

@@ -153,6 +153,7 @@ public class LoadImageHelper : MonoBehaviour
 	public void OnInit()
     {
         ms_instance = this;
+        Directory.CreateDirectory(UnityHelper.ImageDownLoadUrl);
         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(CheckValidationResult);
         m_thDLWork = new Thread(ThreadWorker);
         m_thDLWork.Start();

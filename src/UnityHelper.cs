@@ -361,7 +361,7 @@ public class UnityHelper : MonoBehaviour {
     {
         LuaInvoker data = param as LuaInvoker;
         // Requested at 256x256.
-        LoadImageHelper.Instance.AddLoaderTask(data.path, new Vector2(256,256), LoadLocalUrlTextureHandler, (LoadImageHelper.LoadImageParam)null);
+        LoadImageHelper.Instance.AddLoaderTask(data.path, new Vector2(256,256), LoadLocalUrlTextureHandler, new LoadImageHelper.LoadImageParam { param1 = data });
     }
 
     /// <summary>
@@ -371,7 +371,8 @@ public class UnityHelper : MonoBehaviour {
     /// <param name="param">LuaHelper.LoadServerUrlImage(caller,func,path,param)中param参数</param>
     private void LoadLocalUrlTextureHandler(Texture2D _texture, object param)
     {
-
+        LuaInvoker data = (param as LoadImageHelper.LoadImageParam).param1 as LuaInvoker;
+        data.func.Call(data.caller, _texture, data.param);
     }
     #endregion
 

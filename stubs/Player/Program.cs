@@ -4,7 +4,7 @@
 // seconds), delivers each stdin line "Object Method arg" as UnitySendMessage.
 //
 // Settings: --data DIR, --persistent DIR, --streaming DIR (the engine's dataPath,
-// persistentDataPath and streamingAssetsPath; by default run/Data, run/persistent and
+// persistentDataPath and streamingAssetsPath; by default run/data/app/Data, run/persistent and
 // run/StreamingAssets beside the program), --seconds N (how long it runs; 5 by default).
 using System;
 using System.Threading;

@@ -33,7 +33,8 @@ namespace UnityEngine
     /// <summary>
     /// Paths come from the settings UNITY_DATA_PATH, UNITY_PERSISTENT_DATA_PATH and
     /// UNITY_STREAMING_ASSETS_PATH, or lie under one run folder (UNITY_RUN_DIR, by default "run"
-    /// beside the program): run/Data, run/persistent and run/StreamingAssets.
+    /// beside the program): run/data/app/Data (the code keeps files three levels above it, so they
+    /// land in run/ too), run/persistent and run/StreamingAssets.
     /// </summary>
     public static class Application
     {
@@ -47,7 +48,7 @@ namespace UnityEngine
 
         public static string runFolder = Setting("UNITY_RUN_DIR", Path.Combine(AppContext.BaseDirectory, "run"));
         static string m_data, m_persistent, m_streaming;
-        public static string dataPath { get { return m_data ?? Setting("UNITY_DATA_PATH", Path.Combine(runFolder, "Data")); } set { m_data = value; } }
+        public static string dataPath { get { return m_data ?? Setting("UNITY_DATA_PATH", Path.Combine(runFolder, "data", "app", "Data")); } set { m_data = value; } }
         public static string persistentDataPath { get { return m_persistent ?? Setting("UNITY_PERSISTENT_DATA_PATH", Path.Combine(runFolder, "persistent")); } set { m_persistent = value; } }
         public static string streamingAssetsPath { get { return m_streaming ?? Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(runFolder, "StreamingAssets")); } set { m_streaming = value; } }
         public static string temporaryCachePath { get { return Path.Combine(runFolder, "cache"); } }
