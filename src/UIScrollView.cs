@@ -96,7 +96,7 @@ public partial class UIScrollView : ScrollRect
     {
         if (checkPosY >= TOP_HEIGHT)
             return false;
-        if (checkPosY <= -BOTTOM_HEIGHT)
+        if (checkPosY <= BOTTOM_HEIGHT)
             return false;
         return true;
     }
@@ -163,9 +163,8 @@ public partial class UIScrollView : ScrollRect
                 }
                 else
                 { 
-                   // TopShow items step upward from the first centre, while normal items step
-                   // downward.
-                   initX += (TopShowList[i - 1].GetHeight() + TopShowList[i].GetHeight()) / 2.0f;
+                   // TopShow items step downward from the first centre, like the normal items.
+                   initX -= (TopShowList[i - 1].GetHeight() + TopShowList[i].GetHeight()) / 2.0f;
                 }
                 rcTf.name = "Index" + (i + 1);
 
@@ -315,9 +314,8 @@ public partial class UIScrollView : ScrollRect
             LuaTable newItemData = null;
             if (m_Datas == null)
 			{
-				m_Datas = dataLst;
+				m_Datas = new List<LuaTable>();
 			}
-			else
 			{
 				if(bBegin)
 				{
@@ -388,8 +386,6 @@ public partial class UIScrollView : ScrollRect
             GameObject.Destroy(go);
         }
         itemList.Clear();
-        // m_Datas may be the list passed to the second AddDatas, in which case the caller's list
-        // is emptied too.
         if (m_Datas != null)
         {
             m_Datas.Clear();
