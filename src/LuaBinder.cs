@@ -16,6 +16,7 @@ public static class LuaBinder
         AudioComponentWrap.Register(L);
         ComponentHitWrap.Register(L);
         CoordinateConversionWrap.Register(L);
+        LatLngWrap.Register(L);
         LuaHelperWrap.Register(L);
         TextureAtlasWrap.Register(L);
         UIComponentWrap.Register(L);
