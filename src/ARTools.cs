@@ -51,6 +51,7 @@ public class ARTools : MonoBehaviour
         childObj.transform.SetParent(parentObj.transform);
         UtilTools.AddChild(parentObj.transform, childObj.transform);
         MeshRenderer render = childObj.GetComponent<MeshRenderer>();
+        UnityHelper.EvtSys.DispatchMessage(EventMessageDefine.LUA_LOAD_ARIMAGE_TEXURE, new UnityHelper.TextureLoadParam { path = UnityHelper.ArConfigDir + nodeName + ".jpg", callback = LoadArTextureCallbackHandler, param = render });
     }
     /// <summary>
     /// 解析TARGET IMAGE的XML文件和图片资源
@@ -224,6 +225,7 @@ public class ARTools : MonoBehaviour
             childObj.transform.localEulerAngles = rot;
             childObj.transform.localScale = data.scale;
             MeshRenderer render = childObj.GetComponent<MeshRenderer>();
+            UnityHelper.EvtSys.DispatchMessage(EventMessageDefine.LUA_LOAD_ARIMAGE_TEXURE, new UnityHelper.TextureLoadParam { path = UnityHelper.ArConfigDir + data.name + ".jpg", callback = LoadArTextureCallbackHandler, param = render });
         }
 
         if (null == invoker

@@ -300,7 +300,7 @@ public class UnityHelper : MonoBehaviour {
                 showTexture = request.texture;
                 // Waits for the end of the frame before processing the texture and calling back.
                 yield return new WaitForEndOfFrame();
-                JustTexture(showTexture);
+                JustTexture(ref showTexture);
 
                 if (null != _param.callback)
                 {
@@ -319,7 +319,7 @@ public class UnityHelper : MonoBehaviour {
     /// 加载图片根据尺寸等比例伸缩，以及创建
     /// </summary>
     /// <param name="texture"></param>
-    private void JustTexture(Texture2D texture)
+    private void JustTexture(ref Texture2D texture)
     {
         if(texture.width > 0 && texture.height > 0)
         {
@@ -341,8 +341,7 @@ public class UnityHelper : MonoBehaviour {
                     w = (int)(texture.width*t);
                     h = 1024;
                 }
-                // The scaled texture is assigned only to the local parameter, so callers keep the
-                // original unscaled one.
+                // The scaled texture replaces the caller's through the ref parameter.
                 texture = UtilTools.ScaleTexture(texture, w, h);
             }
             else

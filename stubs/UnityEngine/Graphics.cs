@@ -165,6 +165,8 @@ namespace UnityEngine
     {
         Material m_shared, m_instance;
         public bool enabled { get; set; } = true;
+        /// <summary>A copy shares the material but makes its own on its first read of material.</summary>
+        internal override void OnCloned() { m_instance = null; }
         public Material sharedMaterial { get { return m_shared ?? (m_shared = new Material(Shader.Find("Standard"))); } set { m_shared = value; m_instance = null; } }
         /// <summary>The first read gives this renderer its own copy of the shared material.</summary>
         public Material material

@@ -90,8 +90,8 @@ namespace UnityEngine
         {
             get
             {
-                double sx = 2 * (w * x - y * z);
-                double ex = Math.Abs(sx) >= 1 ? Math.PI / 2 * Math.Sign(sx) : Math.Asin(sx);
+                double sx = 2.0 * (w * x - y * z), m01 = 2.0 * (x * y - w * z), m11 = 1 - 2.0 * (x * x + z * z);
+                double ex = Math.Atan2(sx, Math.Sqrt(m01 * m01 + m11 * m11));
                 double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
                 double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));

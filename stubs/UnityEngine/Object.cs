@@ -269,6 +269,7 @@ namespace UnityEngine
                 if (c is Transform) continue;
                 Component cc = (Component)c.CloneShallow();
                 cc.Attach(copy);
+                cc.OnCloned();
                 if (cc is MonoBehaviour mb) mb.ResetRuntimeState();
                 copy.components.Add(cc);
             }
@@ -281,6 +282,7 @@ namespace UnityEngine
     {
         private GameObject m_gameObject;
         internal void Attach(GameObject go) { m_gameObject = go; }
+        internal virtual void OnCloned() { }
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }

@@ -44,7 +44,14 @@ namespace Vuforia
             TrackerManager.Instance.GetTracker<ObjectTracker>().Start();
             VuforiaARController.Instance.OnStarted();
         }
-        void OnDestroy() { if (Instance == this) Instance = null; }
+        /// <summary>Going away releases the camera, as closing the app does.</summary>
+        void OnDestroy()
+        {
+            if (Instance != this) return;
+            Instance = null;
+            CameraDevice.Instance.Stop();
+            CameraDevice.Instance.Deinit();
+        }
     }
 
     public class CameraDevice
