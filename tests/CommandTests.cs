@@ -204,6 +204,7 @@ public class CommandTests
     public void PhotoLocationIsRecordedAndReadBackOnTheNextBoot()
     {
         string json = UnityHelper.CameraPath + "/pelnelixImages.json";
+        Directory.CreateDirectory(UnityHelper.CameraPath);
         File.Delete(json);
         LuaHelper.imageConfigData = null;
         Assert.False(LuaHelper.RecordPhotoImageLocation("x/p0.jpg", "{}"));

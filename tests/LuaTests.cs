@@ -44,6 +44,7 @@ public class LuaTests
     [Fact]
     public void WrongArgumentsAndExceptionsInWrapsBecomeLuaErrors()
     {
+        System.IO.Directory.CreateDirectory(UnityHelper.CameraPath);
         System.IO.File.Delete(UnityHelper.CameraPath + "/pelnelixImages.json");
         AppHost.Boot();
         AppHost.Lua.DoString(@"
