@@ -82,8 +82,6 @@ namespace ThirdParty
     {
         /// <summary>The object a JSON text holds; null when it is no valid JSON object.</summary>
         public static Hashtable hashtableFromJson(this string json) { return MiniJSON.jsonDecode(json) as Hashtable; }
-        public static ArrayList arrayListFromJson(this string json) { return MiniJSON.jsonDecode(json) as ArrayList; }
         public static string toJson(this Hashtable obj) { return MiniJSON.jsonEncode(obj); }
-        public static string toJson(this ArrayList obj) { return MiniJSON.jsonEncode(obj); }
     }
 }

@@ -19,7 +19,6 @@ namespace RenderHeads.Media.AVProVideo
     public interface IMediaControl
     {
         float GetCurrentTimeMs();
-        bool IsPlaying();
     }
 
     class PlayClock : IMediaControl
@@ -29,7 +28,6 @@ namespace RenderHeads.Media.AVProVideo
         public void Play() { if (!playing) { startedAt = Time.realtimeSinceStartup; playing = true; } }
         public void Stop() { if (playing) { heldMs = GetCurrentTimeMs(); playing = false; } }
         public float GetCurrentTimeMs() { return playing ? heldMs + (Time.realtimeSinceStartup - startedAt) * 1000f : heldMs; }
-        public bool IsPlaying() { return playing; }
     }
 
     public class MediaPlayer : MonoBehaviour
@@ -65,8 +63,6 @@ namespace RenderHeads.Media.AVProVideo
             Events.Invoke(this, e, e == MediaPlayerEvent.EventType.Error ? ErrorCode.LoadFailed : ErrorCode.None);
         }
 
-        public void Play() { clock?.Play(); }
-        public void Pause() { clock?.Stop(); }
         public void Stop() { clock?.Stop(); }
         public void CloseVideo()
         {

@@ -434,8 +434,6 @@ return wrap";
             lua.Pop(1);
         }
 
-        public void Collect() { lua.GarbageCollector(LuaGC.Collect, 0); }
-
         public void Dispose()
         {
             states.Remove(lua.Handle);

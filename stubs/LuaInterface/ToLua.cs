@@ -378,8 +378,6 @@ namespace LuaInterface
         }
 
         public void Call<T1>(T1 arg1) { Call(new object[] { arg1 }); }
-        public void Call<T1, T2>(T1 arg1, T2 arg2) { Call(new object[] { arg1, arg2 }); }
-        public R Invoke<T1, R>(T1 arg1) { return (R)ToLua.ChangeType(Call(new object[] { arg1 }).FirstOrDefault(), typeof(R)); }
     }
 
     /// <summary>Delegates of any type that call a Lua function, with a self table first when one is bound.</summary>

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Emit(message, LogType.Warning); }
         public static void LogError(object message) { Emit(message, LogType.Error); }
         public static void LogException(Exception e) { Emit(e, LogType.Exception); }
-        public static void LogFormat(string format, params object[] args) { Emit(string.Format(format, args), LogType.Log); }
     }
 
     /// <summary>
@@ -43,15 +42,12 @@ namespace UnityEngine
         internal static void Raise(string text, LogType type) { logMessageReceived?.Invoke(text, "", type); }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
 
         public static string runFolder = Setting("UNITY_RUN_DIR", Path.Combine(AppContext.BaseDirectory, "run"));
         static string m_data, m_persistent, m_streaming;
         public static string dataPath { get { return m_data ?? Setting("UNITY_DATA_PATH", Path.Combine(runFolder, "data", "app", "Data")); } set { m_data = value; } }
         public static string persistentDataPath { get { return m_persistent ?? Setting("UNITY_PERSISTENT_DATA_PATH", Path.Combine(runFolder, "persistent")); } set { m_persistent = value; } }
         public static string streamingAssetsPath { get { return m_streaming ?? Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(runFolder, "StreamingAssets")); } set { m_streaming = value; } }
-        public static string temporaryCachePath { get { return Path.Combine(runFolder, "cache"); } }
 
         static string Setting(string name, string fallback)
         {
@@ -86,10 +82,7 @@ namespace UnityEngine
             }
         }
         public static int GetInt(string key, int defaultValue = 0) { string v; return Values.TryGetValue(key, out v) && int.TryParse(v, out int i) ? i : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
@@ -130,7 +123,6 @@ namespace UnityEngine
         static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
         /// <summary>The engine's built-in layer names; any other name gives -1.</summary>
         public static int NameToLayer(string layerName) { return Array.IndexOf(builtIn, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < builtIn.Length ? builtIn[layer] ?? "" : ""; }
     }
 
     public class Gyroscope
@@ -138,21 +130,11 @@ namespace UnityEngine
         public bool enabled { get; set; }
         /// <summary>The device's attitude; a run or test reports it as the sensor would.</summary>
         public Quaternion attitude { get; set; } = Quaternion.identity;
-        public float updateInterval { get; set; }
     }
 
     public static class Input
     {
         public static readonly Gyroscope gyro = new Gyroscope();
-        public static bool gyroEnabled { get { return gyro.enabled; } }
-        public static Vector3 mousePosition { get; set; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-    }
-
-    public static class Screen
-    {
-        public static int width { get; set; } = 1080;
-        public static int height { get; set; } = 1920;
     }
 
     /// <summary>The embedding Android app: the host sets the activity's handler for calls made on it.</summary>
@@ -192,7 +174,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public bool isLoaded { get; internal set; }
-        public bool IsValid() { return name != null; }
     }
 
     /// <summary>Scenes are names only: loading one marks it loaded on the next frame.</summary>
@@ -218,10 +199,7 @@ namespace UnityEngine.SceneManagement
                 }
             };
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static bool UnloadScene(string sceneName) { return loaded.Remove(sceneName); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { UnloadScene(sceneName); return new AsyncOperation(); }
-        public static int sceneCount { get { return loaded.Count; } }
         public static Scene GetSceneByName(string name)
         {
             return loaded.Contains(name) ? new Scene { name = name, isLoaded = true } : new Scene();

@@ -36,7 +36,6 @@ namespace UnityEngine
                 else dependencies[line.Substring(0, colon).Trim()] = items;
             }
         }
-        public string[] GetAllAssetBundles() { return dependencies.Keys.Union(variants).ToArray(); }
         public string[] GetAllAssetBundlesWithVariant() { return (string[])variants.Clone(); }
         /// <summary>Direct and indirect dependencies, each once.</summary>
         public string[] GetAllDependencies(string assetBundleName)
@@ -62,7 +61,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -98,8 +96,6 @@ namespace UnityEngine
             catch (InvalidDataException) { return null; }
         }
 
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), Path.GetFileName(path)) : null; }
-
         public string[] GetAllAssetNames() { return entries.Keys.Select(k => k.ToLowerInvariant()).ToArray(); }
 
         string Match(string assetName)
@@ -124,9 +120,7 @@ namespace UnityEngine
             return o != null && (type == null || type.IsInstanceOfType(o)) ? o : null;
         }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
 
         /// <summary>Closes the bundle; with false, assets already taken from it stay alive.</summary>
         public void Unload(bool unloadAllLoadedObjects)
@@ -198,12 +192,8 @@ namespace UnityEngine
             if (o != null) cache[path] = o;
             return o;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-        public static void UnloadAsset(Object asset) { }
     }
 
     /// <summary>
@@ -268,7 +258,6 @@ namespace UnityEngine
         public string error { get { Settle(); return m_error; } }
         public byte[] bytes { get { Settle(); return m_bytes; } }
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
-        public float progress { get { return isDone ? 1 : 0; } }
 
         public Texture2D texture
         {
@@ -292,12 +281,10 @@ namespace UnityEngine
             }
         }
 
-        public AudioClip GetAudioClip() { return GetAudioClip(true); }
-        public AudioClip GetAudioClip(bool threeD) { return bytes == null ? null : new AudioClip { name = Path.GetFileNameWithoutExtension(url) }; }
+        public AudioClip GetAudioClip() { return bytes == null ? null : new AudioClip { name = Path.GetFileNameWithoutExtension(url) }; }
 
         /// <summary>Escapes a string for a URL, spaces as "+".</summary>
         public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return System.Net.WebUtility.UrlDecode(s); }
 
         public void Dispose() { }
     }

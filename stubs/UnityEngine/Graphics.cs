@@ -11,13 +11,11 @@ namespace UnityEngine
     {
         readonly byte[] m_bytes;
         public TextAsset(byte[] bytes) { m_bytes = bytes; }
-        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         public byte[] bytes { get { return m_bytes; } }
         public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, PVRTC_RGB4 = 32 }
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public class Texture : Object
     {
@@ -69,8 +67,6 @@ namespace UnityEngine
             return pixels[y * width + x];
         }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 
         /// <summary>Samples at normalized coordinates, blending the four nearest pixels.</summary>
         public Color GetPixelBilinear(float u, float v)
@@ -84,7 +80,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void Compress(bool highQuality) { compressed = true; }
 
         /// <summary>Copies pixels from RenderTexture.active into this texture at (destX, destY).</summary>
@@ -141,10 +136,7 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
         internal Color GetPixel(int x, int y) { return x < 0 || y < 0 || x >= width || y >= height ? Color.clear : pixels[y * width + x]; }
-        public void Release() { }
     }
-
-    public class Sprite : Object { public Texture2D texture { get; set; } }
 
     public class Shader : Object
     {
@@ -177,15 +169,11 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
-        public static Camera main { get { return GameObject.FindObjectOfType<Camera>(); } }
         public RenderTexture targetTexture { get; set; }
         public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
-        public float fieldOfView { get; set; } = 60;
         public int renderCount { get; private set; }
 
         /// <summary>Plain renderer: fills the target with the background colour.</summary>
@@ -200,8 +188,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }
-        public int samples { get; set; }
-        public int frequency { get; set; } = 44100;
     }
 
     /// <summary>A device: play state and a play clock, no sound.</summary>
@@ -212,7 +198,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float volume { get; set; } = 1;
         public bool isPlaying { get; private set; }
-        public bool playOnAwake { get; set; }
         public float time
         {
             get { return isPlaying ? pausedTime + Time.realtimeSinceStartup - startedAt : pausedTime; }
@@ -239,10 +224,5 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public string currentState { get; private set; }
         public void Play(string stateName) { currentState = stateName; }
-        public void Play(string stateName, int layer) { Play(stateName); }
-        public float speed { get; set; } = 1;
     }
-
-    public class Collider : Component { public bool enabled { get; set; } = true; }
-    public class BoxCollider : Collider { }
 }

@@ -13,13 +13,11 @@ namespace UnityEngine
     {
         private bool m_enabled = true;
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isActiveAndEnabled { get { return activeAndEnabled; } }
         internal bool activeAndEnabled { get { return m_enabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -39,8 +37,6 @@ namespace UnityEngine
     {
         internal Func<bool> doneWhen;
         public bool isDone { get { return doneWhen == null || doneWhen(); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>A running coroutine; yielding it waits until it ends.</summary>
@@ -107,15 +103,6 @@ namespace UnityEngine
             FrameLoop.Advance(c);
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Method(methodName).Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.finished = true; coroutines.Remove(routine); } }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.stack.Contains(routine)).ToList()) StopCoroutine(c);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToList()) c.finished = true;
@@ -125,10 +112,6 @@ namespace UnityEngine
         /// <summary>Calls the named method after the delay, on the frame loop.</summary>
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(p => p.Key == methodName); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public bool IsInvoking(string methodName) { return invokes.Any(p => p.Key == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public static class Time
@@ -136,12 +119,9 @@ namespace UnityEngine
         static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-        public static float timeSinceLevelLoad { get { return time; } }
     }
 
     /// <summary>

@@ -8,15 +8,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public class UnityEvent
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 
@@ -24,8 +21,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 a0) { foreach (var a in listeners.ToArray()) a(a0); }
     }
 
@@ -33,9 +28,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0, T1, T2>> listeners = new List<UnityAction<T0, T1, T2>>();
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int listenerCount { get { return listeners.Count; } }
         public void Invoke(T0 a0, T1 a1, T2 a2) { foreach (var a in listeners.ToArray()) a(a0, a1, a2); }
     }
 }
@@ -43,11 +35,8 @@ namespace UnityEngine.Events
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour { }
+    public class EventSystem : UIBehaviour { }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
 
     public class BaseEventData
     {
@@ -58,10 +47,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -79,12 +64,11 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
     public class MaskableGraphic : Graphic { }
-    public class Image : MaskableGraphic { public Sprite sprite { get; set; } }
-    public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
-    public class Text : MaskableGraphic { public string text { get; set; } = ""; }
+    public class Image : MaskableGraphic { }
+    public class RawImage : MaskableGraphic { }
+    public class Text : MaskableGraphic { }
 
     public class Selectable : UIBehaviour { public bool interactable { get; set; } = true; }
 
@@ -99,32 +83,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
-    {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        float m_value;
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1;
-        public float value { get { return m_value; } set { m_value = Mathf.Clamp(value, minValue, maxValue); onValueChanged.Invoke(m_value); } }
-    }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        bool m_isOn;
-        public bool isOn { get { return m_isOn; } set { m_isOn = value; onValueChanged.Invoke(value); } }
-    }
-
-    public class InputField : Selectable { public string text { get; set; } = ""; }
-
-    public class Dropdown : Selectable
-    {
-        public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        public int value { get; set; }
-    }
+    public class Slider : Selectable { }
+    public class Toggle : Selectable { }
+    public class InputField : Selectable { }
+    public class Dropdown : Selectable { }
 
     /// <summary>
     /// A vertical or horizontal scroll list: dragging moves content with the pointer from where the

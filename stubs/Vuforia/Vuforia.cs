@@ -20,14 +20,12 @@ namespace Vuforia
     {
         public static VuforiaARController Instance { get; } = new VuforiaARController();
         readonly List<Action> started = new List<Action>();
-        public bool HasStarted { get; private set; }
 
         public void RegisterVuforiaStartedCallback(Action callback) { started.Add(callback); }
         public void UnregisterVuforiaStartedCallback(Action callback) { started.Remove(callback); }
 
         internal void OnStarted()
         {
-            HasStarted = true;
             foreach (Action a in started.ToArray()) a();
         }
     }
@@ -177,7 +175,6 @@ namespace Vuforia
             }
             return true;
         }
-        public IEnumerable<Trackable> GetTrackables() { return behaviours.Select(b => b.Trackable).ToArray(); }
     }
 
     public interface ITrackableEventHandler
