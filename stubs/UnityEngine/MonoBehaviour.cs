@@ -54,13 +54,13 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal readonly List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<KeyValuePair<string, float>> invokes = new List<KeyValuePair<string, float>>();
 
         internal void ResetRuntimeState()
         {
-            typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
-            typeof(MonoBehaviour).GetField("invokes", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<KeyValuePair<string, float>>());
+            coroutines = new List<Coroutine>();
+            invokes = new List<KeyValuePair<string, float>>();
             awoken = started = false;
         }
 
@@ -70,7 +70,6 @@ namespace UnityEngine
             awoken = true;
             FrameLoop.behaviours.Add(this);
             Invoke0("Awake");
-            if (activeAndEnabled) Invoke0("OnEnable");
         }
 
         internal MethodInfo Method(string name)

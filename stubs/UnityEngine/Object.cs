@@ -99,14 +99,7 @@ namespace UnityEngine
         {
             get { return m_active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public void SetActive(bool value)
-        {
-            if (m_active == value) return;
-            m_active = value;
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(true))
-                if (value && mb.activeAndEnabled) mb.Invoke0("OnEnable");
-                else if (!value) mb.Invoke0("OnDisable");
-        }
+        public void SetActive(bool value) { m_active = value; }
 
         public Component AddComponent(Type type)
         {
