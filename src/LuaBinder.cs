@@ -16,8 +16,12 @@ public static class LuaBinder
         AudioComponentWrap.Register(L);
         ComponentHitWrap.Register(L);
         CoordinateConversionWrap.Register(L);
+        DragComponentWrap.Register(L);
         LatLngWrap.Register(L);
         LuaHelperWrap.Register(L);
+        ObjectColliderHitWrap.Register(L);
+        ResLoader_ILoadAssetWrap.Register(L);
+        ScrollItemViewWrap.Register(L);
         TextureAtlasWrap.Register(L);
         UIComponentWrap.Register(L);
         UIScrollViewWrap.Register(L);

@@ -44,8 +44,11 @@ public class ResourceTests
         AppHost.Zip(Path.Combine(streaming, "mainpanel.android.model"), ("Assets/Prefabs/UI/MainPanel.prefab", Prefab), ("Assets/Prefabs/UI/Other.prefab", Prefab));
         AppHost.Zip(Path.Combine(persistent, "common.android.model"), ("Assets/Common/font.txt", AppHost.Text("f")));
         LuaState lua = AppHost.Lua;
-        lua.DoString(@"got = {}
-            function cb(self, asset, p) got[p.tag] = asset or false end
+        lua.DoString(@"got = {} copies = {}
+            function cb(self, asset, p)
+                got[p.tag] = asset or false
+                if asset then LuaHelper.InstantiateObject(self, function(s, clone) copies[p.tag] = clone end, asset.gameObj, {}) end
+            end
             LuaHelper.LoadGameObj('', {}, cb, {tag = 'empty'})
             emptyAtOnce = got.empty == false
             LuaHelper.LoadGameObj('Models/box.prefab', {}, cb, {tag = 'res'})
@@ -56,6 +59,7 @@ public class ResourceTests
         ResLoader.ILoadAsset ui = (ResLoader.ILoadAsset)lua.GetTable("got")["ui"];
         Assert.Equal("box(Clone)", res.gameObj.name);
         Assert.Equal("MainPanel(Clone)", ui.gameObj.name);
+        Assert.Equal("box(Clone)(Clone)", ((GameObject)lua.GetTable("copies")["res"]).name);
         Assert.NotNull(Loaded("common.android.model"));
 
         GameObject instance = ui.gameObj;

@@ -89,11 +89,11 @@ public class UITests
             maker = {template = template}
             function maker:create()
                 local item
-                LuaHelper.InstantiateObject(self, function(s, clone) local t = {} LuaHelper.GetComponents(clone, typeof(UIComponent), t) item = t[1] end, self.template, {})
+                LuaHelper.InstantiateObject(self, function(s, clone) local t = {} LuaHelper.GetComponents(clone, typeof(ScrollItemView), t) item = t[1] end, self.template, {})
+                item:Setup(hooks, hooks.init, hooks.clear)
                 return item
             end
             view:Setup()");
-        item.Setup(lua.GetTable("hooks"), (LuaFunction)lua.GetTable("hooks")["init"], (LuaFunction)lua.GetTable("hooks")["clear"]);
         return view;
     }
 
@@ -151,9 +151,7 @@ public class UITests
         Assert.Equal(new[] { 150f, 0f, -150f }, view.ItemList.ConvertAll(Y));
         Assert.Equal(400, view.content.sizeDelta.y);
         view.ItemList[1].height = 100;
-        view.ItemList[1].TopShow = true;
-        view.ItemList[2].TopShow = true;
-        lua.DoString("view:UpdateGrid()");
+        lua.DoString("view.ItemList[1].TopShow = true view.ItemList[2].TopShow = true view:UpdateGrid()");
         Assert.Equal(new[] { -100f, 100f, 0f }, view.ItemList.ConvertAll(Y));
     }
 
@@ -205,12 +203,10 @@ public class UITests
         UIScrollView view = MakeList();
         ScrollItemView item = Node("Row", view.gameObject).AddComponent<ScrollItemView>();
         Button btn = Node("Go", item.gameObject).AddComponent<Button>();
-        LuaTable hooks = lua.GetTable("hooks");
-        item.Setup(hooks, (LuaFunction)hooks["init"], (LuaFunction)hooks["clear"]);
         lua["row"] = item;
-        lua.DoString("taps = 0 row:RegisterBtnClickByLua('Go', {}, function() taps = taps + 1 end)");
-        item.RegisterClickEvent("Go", hooks, (LuaFunction)lua.GetTable("hooks")["clear"]);
-        lua.DoString("r = {name = 'r1'}");
+        lua.DoString(@"taps = 0 row:Setup(hooks, hooks.init, hooks.clear)
+            row:RegisterBtnClickByLua('Go', {}, function() taps = taps + 1 end) row:RegisterClickEvent('Go', hooks, hooks.clear)
+            r = {name = 'r1'}");
         item.InitData(lua.GetTable("r"));
         item.ClearData();
         btn.OnPointerClick(Pointer(0, 0));
@@ -237,28 +233,25 @@ public class UITests
         ObjectColliderHit collider = obj.AddComponent<ObjectColliderHit>();
         DragComponent drag = obj.AddComponent<DragComponent>();
         lua["hit"] = hit;
+        lua["obj"] = obj;
         lua.DoString(@"calls = {} caller = {}
             function record(a, b) calls[#calls + 1] = (a == caller and 'caller' or 'none') .. ':' .. tostring(b and b.p or a and a.p) end
             hit:OnClickEvent()
             hit.luaFunc = record hit.luaParam = {p = 1} hit:OnClickEvent()
             hit.luaCaller = caller hit:OnClickEvent()
-            sameFunc = hit.luaFunc == hit.luaFunc");
-        LuaFunction record = (LuaFunction)lua["record"];
-        LuaTable caller = lua.GetTable("caller");
-        lua.DoString("p2 = {p = 2}");
-        collider.luaFun = record;
-        collider.luaParam = lua.GetTable("p2");
+            local t = {} LuaHelper.GetComponents(obj, typeof(ObjectColliderHit), t) collider = t[1]
+            collider.luaFun = record collider.luaParam = {p = 2}");
         collider.OnPointerClick(Pointer(0, 0));
-        collider.luaCaller = caller;
+        lua.DoString("collider.luaCaller = caller");
         collider.OnPointerClick(Pointer(0, 0));
         LuaTable calls = lua.GetTable("calls");
         Assert.Equal(new object[] { "none:1", "caller:1", "none:2", "caller:2" }, new[] { calls[1], calls[2], calls[3], calls[4] });
 
-        lua.DoString("phases = {} function phase(name) return function(self, data) phases[#phases + 1] = name .. (self == caller and '+' or '-') end end");
-        drag.OnInit(null, (LuaFunction)lua.GetTable("_G")["phase"], null, null);
+        lua.DoString(@"phases = {} function phase(name) return function(self, data) phases[#phases + 1] = name .. (self == caller and '+' or '-') end end
+            local t = {} LuaHelper.GetComponents(obj, typeof(DragComponent), t) drag = t[1]
+            drag:OnInit(nil, phase('none'), nil, nil)");
         drag.OnDrag(Pointer(0, 0));
-        lua.DoString("fDrag, fBegin, fEnd = phase('drag'), phase('begin'), phase('end')");
-        drag.OnInit(caller, (LuaFunction)lua["fDrag"], (LuaFunction)lua["fBegin"], (LuaFunction)lua["fEnd"]);
+        lua.DoString("drag:OnInit(caller, phase('drag'), phase('begin'), phase('end'))");
         drag.OnBeginDrag(Pointer(0, 0));
         drag.OnDrag(Pointer(1, 1));
         drag.OnEndDrag(Pointer(2, 2));
