@@ -168,6 +168,8 @@ public class ARDataset
                 LogSystem.Log("[Error] ARDataSet.OnRelease()--- objectTracker is null");
                 return;
             }
+            // As when activating, the data set changes only with the tracker stopped.
+            objectTracker.Stop();
 			objectTracker.DeactivateDataSet(dataSet);
 
 			foreach (var t in lstTrackables)

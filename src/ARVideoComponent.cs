@@ -21,6 +21,7 @@ public class ARVideoComponent : MonoBehaviour
         // Inactive children are included. Awake expects a MediaPlayer somewhere under this object.
         videoPlayer = videoObject.GetComponentInChildren<RenderHeads.Media.AVProVideo.MediaPlayer>(true);
         videoPlayer.VideoObj = videoObject;
+        videoPlayer.Events.AddListener(OnMediaPlayerEvent);
     }
 
     public void SetVideo(LuaTable caller, LuaFunction func)
@@ -62,8 +63,6 @@ public class ARVideoComponent : MonoBehaviour
         if (string.IsNullOrEmpty(playUrl))
             return;
         videoPlayer.m_VideoPath = Uri.EscapeUriString(playUrl);
-        // Each Play call adds the listener again; earlier listeners are not removed here.
-        videoPlayer.Events.AddListener(OnMediaPlayerEvent);
         videoPlayer.StartPlay();
     }
 

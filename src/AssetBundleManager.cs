@@ -317,7 +317,7 @@ public class AssetBundleManager : MonoBehaviour
             // If downloading fails.
             if (download.error != null)
             {
-                m_DownloadingErrors.Add(keyValue.Key, download.error);
+                m_DownloadingErrors[keyValue.Key] = download.error;
                 keysToRemove.Add(keyValue.Key);
                 continue;
             }

@@ -119,7 +119,8 @@ public partial class UIScrollView : ScrollRect
 
 
     /// <summary>
-    /// Places each item by its centre. The first centre is at (total - firstHeight) / 2, and each
+    /// Places each item by its centre. The first centre is at (total - firstHeight) / 2, firstHeight
+    /// being the height of the first item laid out (the first TopShow one, if any), and each
     /// later centre moves by half the previous height plus half its own. Heights 100, 200, 100 give
     /// a total of 400 and centres 150, 0, -150, filling -200 to +200 around the content's middle.
     /// </summary>
@@ -130,7 +131,7 @@ public partial class UIScrollView : ScrollRect
         if (listCount <= 0) return;
 
         float totalHeight = GetTotalHeight();
-        float initX = (totalHeight - itemList[0].GetHeight()) / 2.0f;
+        float initX = (totalHeight - (itemList.Find(item => item.TopShow) ?? itemList[0]).GetHeight()) / 2.0f;
 
         int col = 0;
 

@@ -131,6 +131,8 @@ public class UtilTools : MonoBehaviour
                     File.Delete(filePathName);
                 }
             }
+            // A folder entry ("d/") has its folder made above and needs no file.
+            if (obj.IsDirectory) continue;
 
             FileStream fwrite = File.Create(filePathName);
 			int siz = 2048;

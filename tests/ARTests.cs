@@ -88,7 +88,7 @@ public class ARTests
         Load(Dataset("<ImageTarget name='Poster' size='1 1'/><ObjectTarget name='Toy' size='1 1 1'/>"));
         ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
         int active = System.Linq.Enumerable.Count(tracker.GetActiveDataSets());
-        lua.DoString("ds:OnRelease()");
+        lua.DoString("LuaHelper.SendCommandByLua('TRACKER_ENABLE', 'true') ds:OnRelease()");
         Assert.Null(GameObject.Find("Poster_Image"));
         Assert.Null(GameObject.Find("Toy_Object"));
         Assert.Equal(active - 1, System.Linq.Enumerable.Count(tracker.GetActiveDataSets()));

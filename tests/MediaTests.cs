@@ -148,6 +148,9 @@ public class MediaTests : IDisposable
         for (int i = 0; i < 3; i++) FrameLoop.Step();
         Assert.Equal(AlphaPacking.LeftRight, mp.m_AlphaPacking);
         Assert.Equal(1.0, lua["frames"]);
+        lua.DoString("vc:Play(path)");
+        for (int i = 0; i < 3; i++) FrameLoop.Step();
+        Assert.Equal(2.0, lua["frames"]);
     }
 
     [Fact]

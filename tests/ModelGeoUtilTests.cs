@@ -99,12 +99,13 @@ public class ModelGeoUtilTests
     public void UnzipAndCopyDirectoryFollowTheirRules()
     {
         string dir = AppHost.TempDir();
-        string zip = AppHost.Zip(Path.Combine(dir, "pack.zip"), ("a/b.txt", AppHost.Text("b")), ("c.txt", AppHost.Text("c")), ("../evil.txt", AppHost.Text("x")));
+        string zip = AppHost.Zip(Path.Combine(dir, "pack.zip"), ("a/", new byte[0]), ("a/b.txt", AppHost.Text("b")), ("c.txt", AppHost.Text("c")), ("../evil.txt", AppHost.Text("x")), ("e/", new byte[0]));
         string outDir = Path.Combine(dir, "out") + "/";
         UtilTools.UnzipDir(outDir, zip);
         UtilTools.UnzipDir(outDir, zip);
         Assert.Equal("b", File.ReadAllText(outDir + "a/b.txt"));
         Assert.Equal("c", File.ReadAllText(outDir + "c.txt"));
+        Assert.True(Directory.Exists(outDir + "e"));
         Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
         UtilTools.UnzipDir(outDir, Path.Combine(dir, "none.zip"));
 

@@ -138,11 +138,15 @@ public class ResourceTests
     [Fact]
     public void BundleWhoseDependencyFailedStillAnswers()
     {
-        BootOn("panel.android.model: gone.android.model\n");
+        BootOn("panel.android.model: gone.android.model\nmenu.android.model: gone.android.model\n");
         AppHost.Zip(Path.Combine(streaming, "panel.android.model"), ("Assets/UI/Panel.prefab", Prefab));
+        AppHost.Zip(Path.Combine(streaming, "menu.android.model"), ("Assets/UI/Menu.prefab", Prefab));
         LuaState lua = AppHost.Lua;
         lua.DoString("LuaHelper.LoadGameObj('x/UI/Panel.prefab', {}, function(self, asset) answered = asset end, {})");
         Assert.True(FrameLoop.RunUntil(() => lua["answered"] != null));
+        // A second failure of the same dependency does not stop the bundles that come after it.
+        lua.DoString("LuaHelper.LoadGameObj('x/UI/Menu.prefab', {}, function(self, asset) menu = asset.gameObj end, {})");
+        Assert.True(FrameLoop.RunUntil(() => lua["menu"] != null));
     }
 
     [Fact]

@@ -151,8 +151,9 @@ public class UITests
         Assert.Equal(new[] { 150f, 0f, -150f }, view.ItemList.ConvertAll(Y));
         Assert.Equal(400, view.content.sizeDelta.y);
         view.ItemList[1].height = 100;
+        view.ItemList[0].height = 200;
         lua.DoString("view.ItemList[1].TopShow = true view.ItemList[2].TopShow = true view:UpdateGrid()");
-        Assert.Equal(new[] { -100f, 100f, 0f }, view.ItemList.ConvertAll(Y));
+        Assert.Equal(new[] { -100f, 150f, 50f }, view.ItemList.ConvertAll(Y));
     }
 
     [Fact]
