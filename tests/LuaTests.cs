@@ -20,13 +20,28 @@ public class LuaTests
     public void LauncherRequiresModulesAndItsUpdateRunsEveryFrame()
     {
         AppHost.BootWith(
-            ("launcher.lua.bytes", "local h = require 'util.helper'\nframes = {}\nfunction Update(dt) frames[#frames + 1] = h.scale * dt end"),
-            ("util/helper.lua.bytes", "return { scale = 2 }"));
+            ("launcher.lua.bytes", "local h = require 'util.helper'\nframes = {}\nfunction Update(dt) frames[#frames + 1] = h.scale * dt end\nok, err = pcall(require, 'broken')"),
+            ("util/helper.lua.bytes", "return { scale = 2 }"),
+            ("broken.lua.bytes", "local a\n= = 1"));
+        Assert.Contains("broken:2: unexpected symbol near '='", (string)AppHost.Lua["err"]);
         FrameLoop.Step(0.25f);
         LuaTable frames = AppHost.Lua.GetTable("frames");
         Assert.True(frames.Length >= 1);
         Assert.Equal(0.5, (double)frames[frames.Length]);
         Assert.Null(StartApp.luaLateUpdateFunc);
+    }
+
+    [Fact]
+    public void TextOtherThanAsciiCrossesBothWays()
+    {
+        using (AppHost.Log log = new AppHost.Log())
+        {
+            AppHost.BootWith(("launcher.lua.bytes", "print('图片')"));
+            AppHost.Lua["place"] = "地图";
+            AppHost.Lua.DoString("bytes = #place print(place .. '!')");
+            Assert.True(log.Has("图片") && log.Has("地图!"));
+            Assert.Equal(6.0, AppHost.Lua["bytes"]);
+        }
     }
 
     [Fact]

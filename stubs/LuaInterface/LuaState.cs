@@ -48,7 +48,7 @@ local function wrap(cf)
     return unpack(r, 1, r.n)
   end
 end
-table.insert(package.searchers, 2, searcher)
+table.insert(package.searchers, 2, wrap(searcher))
 return wrap";
 
         internal readonly Lua lua;
@@ -66,7 +66,7 @@ return wrap";
 
         public LuaState()
         {
-            lua = new Lua(true);
+            lua = new Lua(true) { Encoding = System.Text.Encoding.UTF8 };
             states[lua.Handle] = this;
         }
 
