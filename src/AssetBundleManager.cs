@@ -24,6 +24,10 @@ public class AssetBundleManager : MonoBehaviour
     static Dictionary<string, string> m_DownloadingErrors = new Dictionary<string, string>();
     static List<AssetBundleLoadOperation> m_InProgressOperations = new List<AssetBundleLoadOperation>();
     static Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>();
+    /// <summary>
+    /// Requests for a bundle made while it was still downloading, beyond the first.
+    /// </summary>
+    static Dictionary<string, int> m_PendingReferences = new Dictionary<string, int>();
     public static string BaseDownloadingURL
     {
         get
@@ -121,7 +125,8 @@ public class AssetBundleManager : MonoBehaviour
         WWW requestWWW = new WWW(url);
         yield return requestWWW;
 
-        if (requestWWW.isDone)
+        // A failed or unreadable download leaves the manifest unset.
+        if (requestWWW.isDone && requestWWW.assetBundle != null)
         {
             AssetBundleRequest abRequest = requestWWW.assetBundle.LoadAssetAsync("AssetBundleManifest", typeof(AssetBundleManifest));
             yield return abRequest;
@@ -130,6 +135,7 @@ public class AssetBundleManager : MonoBehaviour
                 m_AssetBundleManifest = abRequest.asset as AssetBundleManifest;
             }
         }
+        requestWWW.Dispose();
     }
 
     /// <summary>
@@ -209,7 +215,7 @@ public class AssetBundleManager : MonoBehaviour
 
     /// <summary>
     /// Returns true when no new download was started: the bundle is already loaded (its count is
-    /// raised) or already downloading.
+    /// raised) or already downloading (it is counted and raised once the bundle has loaded).
     /// </summary>
     protected static bool LoadAssetBundleInternal(string assetBundleName, bool isLoadingAssetBundleManifest)
     {
@@ -224,6 +230,10 @@ public class AssetBundleManager : MonoBehaviour
 
         if (m_DownloadingWWWs.ContainsKey(assetBundleName))
         {
+            // Counted now and added to the bundle's count once it has loaded.
+            int pending;
+            m_PendingReferences.TryGetValue(assetBundleName, out pending);
+            m_PendingReferences[assetBundleName] = pending + 1;
             return true;
         }
 
@@ -264,12 +274,16 @@ public class AssetBundleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops one reference from the bundle and one from each dependency recorded for it.
+    /// Drops one reference from the bundle. Its dependencies were loaded once for it, so each drops
+    /// one reference when the bundle's last reference goes.
     /// </summary>
     public static void UnloadAssetBundle(string assetBundleName)
     {
         UnloadAssetBundleInternal(assetBundleName);
-        UnloadDependencies(assetBundleName);
+        if (!m_LoadedAssetBundles.ContainsKey(assetBundleName))
+        {
+            UnloadDependencies(assetBundleName);
+        }
     }
 
     protected static void UnloadDependencies(string assetBundleName)
@@ -325,7 +339,11 @@ public class AssetBundleManager : MonoBehaviour
             // If downloading succeeds.
             if (download.isDone)
             {
-                m_LoadedAssetBundles.Add(keyValue.Key, new LoadedAssetBundle(download.assetBundle));
+                LoadedAssetBundle loaded = new LoadedAssetBundle(download.assetBundle);
+                int pending;
+                m_PendingReferences.TryGetValue(keyValue.Key, out pending);
+                loaded.m_ReferencedCount += pending;
+                m_LoadedAssetBundles.Add(keyValue.Key, loaded);
                 keysToRemove.Add(keyValue.Key);
             }
         }
@@ -335,6 +353,7 @@ public class AssetBundleManager : MonoBehaviour
         {
             WWW download = m_DownloadingWWWs[key];
             m_DownloadingWWWs.Remove(key);
+            m_PendingReferences.Remove(key);
             // Disposed only after its bundle has been handed to LoadedAssetBundle above.
             download.Dispose();
         }

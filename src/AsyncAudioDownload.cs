@@ -38,10 +38,9 @@ public class AsyncAudioDownload : MonoBehaviour
     /// <returns></returns>
     private string makeAudioURL(string url)
     {
-        // The extension is everything after the last dot. With no dot, head is 0 and the whole URL
-        // becomes the extension.
-        int head = url.LastIndexOf('.') + 1;
-        string type = url.Substring(head, url.Length - head); //获取下载文件类型
+        // The extension is taken from the URL's path alone, without host or query; with none it is
+        // empty.
+        string type = Path.GetExtension(url.Split('?', '#')[0]).TrimStart('.'); //获取下载文件类型
         // The cache name is the URL hash with its minus sign removed, so hashes -123 and 123 map
         // to the same file.
         return sMediaDownLoadUrl + DeleteURLSpecialString(url.GetHashCode()) + '.' + type;
@@ -82,6 +81,7 @@ public class AsyncAudioDownload : MonoBehaviour
                 handler("file://" + audioURL, param);
             }
         }
+        www.Dispose();
     }
 
     #endregion

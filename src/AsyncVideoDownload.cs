@@ -46,7 +46,7 @@ public class AsyncVideoDownload : MonoBehaviour
                     handler(null);
                 }              
             }
-            else if (www.bytes != null)
+            else if (www.bytes != null && www.bytes.Length > 0)
             {         
                 // Always saved with .mp4, whatever the source type.
                 string sNewUrl = m_sVideoDownLoadUrl + DeleteURLSpecialString(url.GetHashCode()) + ".mp4";

@@ -65,9 +65,12 @@ public class AudioComponent : MonoBehaviour
         }
         url = null;
         complete = false;
-        // Each call adds another AsyncAudioDownload component; loadComponent refers only to the
-        // latest.
-        loadComponent = this.gameObject.AddComponent<AsyncAudioDownload>();
+        // One loader is kept; an earlier track's download and clip load stop here, so only this
+        // track's clip arrives.
+        if (null == loadComponent)
+            loadComponent = this.gameObject.AddComponent<AsyncAudioDownload>();
+        StopAllCoroutines();
+        loadComponent.StopAllCoroutines();
         loadComponent.SetAudio(_url, LoadCompleteCallback, _param);
     }
 
@@ -122,8 +125,8 @@ public class AudioComponent : MonoBehaviour
             audioSource.Stop();
         }
         url = string.Empty;
-        // Stops this component's loads and the latest loader's. complete and the current clip are
-        // left as they are.
+        // Stops this component's loads and its loader's. complete and the current clip are left as
+        // they are.
         StopAllCoroutines();
         if(null != loadComponent)
             loadComponent.StopAllCoroutines();

@@ -156,29 +156,33 @@ public class LoadImageHelper : MonoBehaviour
         Directory.CreateDirectory(UnityHelper.ImageDownLoadUrl);
         ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(CheckValidationResult);
         m_thDLWork = new Thread(ThreadWorker);
+        // A background thread, so the endless worker does not keep the process alive at quit.
+        m_thDLWork.IsBackground = true;
         m_thDLWork.Start();
         StartCoroutine(doSetSprite());
     }
 
     /// <summary>
     /// Returns true only after the whole body has been copied to savePath in 1024-byte chunks. Any
-    /// exception returns false.
+    /// exception returns false, closes the streams and deletes the partial file.
     /// </summary>
     bool WebDLGetFile(string url, string savePath)
     {
+        WebResponse response = null;
+        Stream fileStream = null;
         try
         {
             HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
             if(null == request) { return false; }
 
-            WebResponse response = request.GetResponse();
+            response = request.GetResponse();
             if (null == response) { return false; }
 
             Stream responseStream = response.GetResponseStream();
             if(null == responseStream) { return false; }
 
             // FileMode.Create truncates any existing file at savePath.
-            Stream fileStream = new FileStream(savePath, FileMode.Create); 
+            fileStream = new FileStream(savePath, FileMode.Create); 
 
             if (null != fileStream)
             {
@@ -197,23 +201,43 @@ public class LoadImageHelper : MonoBehaviour
         }
         catch (System.Exception)
         {
+            // A body cut off partway must not stay behind as a cached image.
+            if (null != fileStream)
+            {
+                fileStream.Close();
+                File.Delete(savePath);
+            }
+        }
+        finally
+        {
+            if (null != response) { response.Close(); }
         }
         return false;
     }
 
     /// <summary>
-    /// Reads the whole file into memory with a single Read, using the length cast to int.
+    /// Reads the whole file into memory with a single Read, using the length cast to int. A missing
+    /// or unreadable file gives null, so that request gets no callback and the worker goes on.
     /// </summary>
     byte[] readTextureFromFile(string filePath)
     {
-        FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-        fs.Seek(0, SeekOrigin.Begin);
-        byte[] bytes = new byte[fs.Length];
-        fs.Read(bytes, 0, (int)fs.Length);
-        fs.Close();
-        fs.Dispose();
-        fs = null;
-        return bytes;
+        FileStream fs = null;
+        try
+        {
+            fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+            fs.Seek(0, SeekOrigin.Begin);
+            byte[] bytes = new byte[fs.Length];
+            fs.Read(bytes, 0, (int)fs.Length);
+            fs.Close();
+            fs.Dispose();
+            fs = null;
+            return bytes;
+        }
+        catch (System.Exception)
+        {
+            if (null != fs) { fs.Dispose(); }
+            return null;
+        }
     }
 	
 	

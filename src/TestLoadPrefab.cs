@@ -30,6 +30,8 @@ public class TestLoadPrefab : MonoBehaviour {
                     LogSystem.Log("obj .name---" + obj.name);
                     Instantiate(obj);
                 }
+                // The instances stay; the bundle is closed so it can be loaded again.
+                assetBundle.Unload(false);
             }
             else
             {

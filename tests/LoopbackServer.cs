@@ -9,6 +9,9 @@ sealed class LoopbackServer : IDisposable
     readonly HttpListener listener = new HttpListener();
     public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
     public readonly ConcurrentDictionary<string, int> Hits = new ConcurrentDictionary<string, int>();
+    /// <summary>Paths answered only after this many milliseconds, and paths whose body is cut off halfway.</summary>
+    public readonly ConcurrentDictionary<string, int> Delays = new ConcurrentDictionary<string, int>();
+    public readonly ConcurrentDictionary<string, bool> Cut = new ConcurrentDictionary<string, bool>();
     public readonly string Root;
 
     public LoopbackServer()
@@ -39,7 +42,16 @@ sealed class LoopbackServer : IDisposable
             string path = c.Request.Url.AbsolutePath;
             Hits.AddOrUpdate(path, 1, (k, n) => n + 1);
             byte[] data;
-            if (Files.TryGetValue(path, out data)) c.Response.OutputStream.Write(data, 0, data.Length);
+            int delay;
+            if (Delays.TryGetValue(path, out delay)) Thread.Sleep(delay);
+            if (Files.TryGetValue(path, out data) && Cut.ContainsKey(path))
+            {
+                c.Response.ContentLength64 = data.Length;
+                c.Response.OutputStream.Write(data, 0, data.Length / 2);
+                c.Response.Abort();
+                continue;
+            }
+            if (data != null) c.Response.OutputStream.Write(data, 0, data.Length);
             else c.Response.StatusCode = 404;
             c.Response.Close();
         }

@@ -64,15 +64,22 @@ public class MediaTests : IDisposable
         string clip = server.Url("/v/clip.mov", AppHost.Text("mov"));
         lua["song"] = song;
         lua["clip"] = clip;
+        lua["track"] = server.Url("/a/track", AppHost.Text("no extension"));
+        lua["query"] = server.Url("/a/theme.ogg", AppHost.Text("ogg")) + "?v=2";
         Add<AsyncAudioDownload>("audio");
         Add<AsyncVideoDownload>("video");
         lua.DoString(@"res = {}
             audio:SetAudio(song, AsyncAudioDownload.AudioSetHandler(function(self, u, p) res[p.n] = u end, {}), {n = 1})
             audio:SetAudio(bad, AsyncAudioDownload.AudioSetHandler(function(u, p) res.audioBad = u end), {n = 2})
             video:SetVideo(clip, AsyncVideoDownload.VideoSetHandler(function(u) res.video = u end))
-            video:SetVideo(bad, AsyncVideoDownload.VideoSetHandler(function(u) res.videoBad = u or false end))");
+            video:SetVideo(bad, AsyncVideoDownload.VideoSetHandler(function(u) res.videoBad = u or false end))
+            audio:SetAudio(track, AsyncAudioDownload.AudioSetHandler(function(u, p) res.track = u end), {})
+            audio:SetAudio(query, AsyncAudioDownload.AudioSetHandler(function(u, p) res.query = u end), {})");
         LuaTable res = lua.GetTable("res");
-        Assert.True(FrameLoop.RunUntil(() => res[1] != null && res["video"] != null && res["videoBad"] != null));
+        Assert.True(FrameLoop.RunUntil(() => res[1] != null && res["video"] != null && res["videoBad"] != null && res["track"] != null && res["query"] != null));
+        // The extension comes from the path alone: none for "track", "ogg" for a URL with a query.
+        Assert.Equal("no extension", File.ReadAllText(((string)res["track"]).Substring(7)));
+        Assert.EndsWith(".ogg", (string)res["query"]);
         string audioFile = (string)res[1], videoFile = (string)res["video"];
         Assert.StartsWith("file://" + UtilTools.GetAudioDownLoadUrl(), audioFile);
         Assert.EndsWith(".ogg", audioFile);
@@ -113,6 +120,18 @@ public class MediaTests : IDisposable
         Assert.False(source.isPlaying);
         lua.DoString("ac:Clear()");
         Assert.NotNull(source.clip);
+
+        // A second track replaces the first: one loader, one load, the second clip.
+        lua["one"] = server.Url("/a/one.mp3", AppHost.Text("1"));
+        lua["two"] = server.Url("/a/two.mp3", AppHost.Text("2"));
+        lua.DoString(@"loads = 0
+            ac:OnInit(caller, function(self, p) loads = loads + 1 loaded = p.tag end, false)
+            ac:SetUrl(one, {tag = 'one'}) ac:SetUrl(two, {tag = 'two'})");
+        Assert.True(FrameLoop.RunUntil(() => (double)lua["loads"] > 0));
+        for (int i = 0; i < 30; i++) { FrameLoop.Step(); System.Threading.Thread.Sleep(5); }
+        Assert.Equal(1.0, lua["loads"]);
+        Assert.Equal("two", lua["loaded"]);
+        Assert.Single(ac.GetComponents<AsyncAudioDownload>());
     }
 
     [Fact]
@@ -170,6 +189,19 @@ public class MediaTests : IDisposable
         FrameLoop.RunUntil(() => false, 20);
         Assert.Equal(2, calls);
         Assert.Equal(1, server.HitsOf("/thumb.png"));
+
+        // A body cut off partway leaves no cache file, and a cache file gone before the worker reads
+        // it does not stop the requests after it.
+        string cut = server.Url("/cut.png", new byte[200000]);
+        server.Cut["/cut.png"] = true;
+        server.Delays["/slow.png"] = 300;
+        LoadImageHelper.Instance.AddLoaderTask(cut, (t, q) => calls += 100, null);
+        LoadImageHelper.Instance.AddLoaderTask(server.Url("/slow.png", Png(1, 1)), (t, q) => calls++, null);
+        LoadImageHelper.Instance.AddLoaderTask(url, (t, q) => calls += 100, null);
+        File.Delete(UnityHelper.ImageDownLoadUrl + url.GetHashCode());
+        LoadImageHelper.Instance.AddLoaderTask(server.Url("/after.png", Png(2, 2)), (t, q) => calls++, null);
+        Assert.True(FrameLoop.RunUntil(() => calls == 4));
+        Assert.False(File.Exists(UnityHelper.ImageDownLoadUrl + cut.GetHashCode()));
     }
 
     [Fact]

@@ -12,14 +12,15 @@ public class ResourceTests
     static readonly byte[] Prefab = AppHost.Text("placeholder");
     string streaming, persistent, resources;
 
-    /// <summary>Boots on fresh streaming, persistent and Resources folders, with this manifest text.</summary>
+    /// <summary>Boots on fresh streaming, persistent and Resources folders, with this manifest text (null: a manifest file that is no bundle).</summary>
     void BootOn(string manifest)
     {
         string dir = AppHost.TempDir();
         streaming = Path.Combine(dir, "StreamingAssets");
         persistent = Path.Combine(dir, "persistent");
         resources = Path.Combine(dir, "Resources");
-        AppHost.Zip(Path.Combine(streaming, "AssetBundles.Android"), ("AssetBundleManifest", AppHost.Text(manifest)));
+        AppHost.Zip(Path.Combine(streaming, "AssetBundles.Android"), ("AssetBundleManifest", AppHost.Text(manifest ?? "")));
+        if (manifest == null) File.WriteAllText(Path.Combine(streaming, "AssetBundles.Android"), "no bundle");
         Directory.CreateDirectory(Path.Combine(persistent, "appscripts"));
         File.Copy(Path.Combine(Application.persistentDataPath, "appscripts", Script), Path.Combine(persistent, "appscripts", Script));
         Directory.CreateDirectory(Path.Combine(resources, "Models"));
@@ -133,6 +134,36 @@ public class ResourceTests
         File.WriteAllBytes(Path.Combine(persistent, "ui.hd"), Prefab);
         Assert.StartsWith(AssetBundleManager.FirstDownloadingURL, AssetBundleManager.GetRealLoadUrl("ui.hd"));
         Assert.StartsWith(AssetBundleManager.BaseDownloadingURL, AssetBundleManager.GetRealLoadUrl("ui.sd"));
+
+        // A manifest file that is no bundle is refused without an exception.
+        using (AppHost.Log log = new AppHost.Log())
+        {
+            BootOn(null);
+            Assert.False(log.Has("NullReferenceException"));
+        }
+    }
+
+    [Fact]
+    public void BundleCountsEveryRequestAndKeepsItsDependenciesUntilTheLast()
+    {
+        BootOn("panel.android.model: common.android.model\n");
+        AppHost.Zip(Path.Combine(streaming, "panel.android.model"), ("Assets/UI/Panel.prefab", Prefab));
+        AppHost.Zip(Path.Combine(streaming, "common.android.model"), ("Assets/Common/font.txt", AppHost.Text("f")));
+        // Two requests while the bundle downloads, a third once it has loaded.
+        AssetBundleLoadAssetOperation a = AssetBundleManager.LoadAssetAsync("panel.android.model", "Panel", typeof(GameObject));
+        AssetBundleLoadAssetOperation b = AssetBundleManager.LoadAssetAsync("panel.android.model", "Panel", typeof(GameObject));
+        Assert.True(FrameLoop.RunUntil(() => a.IsDone() && b.IsDone()));
+        AssetBundleLoadAssetOperation c = AssetBundleManager.LoadAssetAsync("panel.android.model", "Panel", typeof(GameObject));
+        Assert.True(FrameLoop.RunUntil(() => c.IsDone()));
+        for (int i = 0; i < 2; i++)
+        {
+            AssetBundleManager.UnloadAssetBundle("panel.android.model");
+            Assert.NotNull(Loaded("panel.android.model"));
+            Assert.NotNull(Loaded("common.android.model"));
+        }
+        AssetBundleManager.UnloadAssetBundle("panel.android.model");
+        Assert.Null(Loaded("panel.android.model"));
+        Assert.Null(Loaded("common.android.model"));
     }
 
     [Fact]
