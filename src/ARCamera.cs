@@ -228,7 +228,7 @@ public class ARCamera : MonoBehaviour
         }
         // Expects a child named "Camera" under the VuforiaBehaviour object.
         Camera m_camera = VuforiaBehaviour.Instance.transform.Find("Camera").GetComponent<Camera>();
-        int mRenderTextureColorDepth = 2;  //色彩深度
+        int mRenderTextureColorDepth = 24;  //深度缓冲位数
         RenderTexture rt = new RenderTexture((int)mRect.width, (int)mRect.height, mRenderTextureColorDepth);
         //临时设置相关相机的targetTexture为 rt, 并手动渲染相关相机
         RenderTexture oldRt = m_camera.targetTexture;
@@ -305,7 +305,7 @@ public class ARCamera : MonoBehaviour
             return null;
         }
         Camera m_camera = VuforiaBehaviour.Instance.transform.Find("Camera").GetComponent<Camera>();
-        int mRenderTextureColorDepth = 2;  //色彩深度
+        int mRenderTextureColorDepth = 24;  //深度缓冲位数
         RenderTexture rt = new RenderTexture((int)mRect.width, (int)mRect.height, mRenderTextureColorDepth);
         //临时设置相关相机的targetTexture为 rt, 并手动渲染相关相机
         RenderTexture oldRt = m_camera.targetTexture;

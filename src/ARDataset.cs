@@ -30,6 +30,8 @@ public class ARDataset
             return;
         }
 
+        // A data set loaded before by this instance is released first.
+        OnRelease();
         dataName = _xml;
         LoadTargetDataSet();
     }

@@ -151,7 +151,7 @@ public class ARDatasetWrap
 			o = ToLua.ToObject(L, 1);
 			ARDataset obj = (ARDataset)o;
 			LuaFunction ret = obj.luaTraceFunc;
-			ToLua.PushObject(L, ret);
+			ToLua.Push(L, ret);
 			return 1;
 		}
 		catch (Exception e)
@@ -170,7 +170,7 @@ public class ARDatasetWrap
 			o = ToLua.ToObject(L, 1);
 			ARDataset obj = (ARDataset)o;
 			LuaFunction ret = obj.luaAddTargetCallback;
-			ToLua.PushObject(L, ret);
+			ToLua.Push(L, ret);
 			return 1;
 		}
 		catch (Exception e)

@@ -100,7 +100,7 @@ public class ComponentHitWrap
             o = ToLua.ToObject(L, 1);
             var componentHit = (ComponentHit) o;
             LuaFunction luaFunction = componentHit.luaFunc;
-            ToLua.PushObject(L, luaFunction);
+            ToLua.Push(L, luaFunction);
             result = 1;
         }
         catch (Exception e)

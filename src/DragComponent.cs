@@ -49,11 +49,12 @@ public class DragComponent : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
     }
 
     /// <summary>
-    /// For a Screen Space Overlay canvas, pass a null camera.
+    /// For a Screen Space Overlay canvas, pass a null camera. The converted point comes back in
+    /// localpos.
     /// </summary>
-    public bool ScreenPointToLocalPointInRectangle(RectTransform _rect,Vector2 _pos,Camera _camera)
+    public bool ScreenPointToLocalPointInRectangle(RectTransform _rect,Vector2 _pos,Camera _camera,out Vector2 localpos)
     {
-        Vector2 localpos = new Vector2();
+        localpos = new Vector2();
         bool result = RectTransformUtility.ScreenPointToLocalPointInRectangle(_rect,_pos,_camera,out localpos);
         return result;
     }

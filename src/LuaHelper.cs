@@ -60,8 +60,7 @@ public class LuaHelper :MonoBehaviour
         Camera cam = obj.GetComponent<Camera>();
         if (cam == null)
             return;
-        // An unknown layer name makes NameToLayer return -1, and 1 << -1 sets bit 31, so a
-        // misspelt name enables layer 31 instead of being skipped.
+        // Names are trimmed, and an unknown one (NameToLayer gives -1) is skipped.
         string[] items = masks.Split(',');
         if (items == null || items.Length<=0)
             return;
@@ -70,7 +69,9 @@ public class LuaHelper :MonoBehaviour
         int cullingMask = 0;
         for (int i = 0; i < items.Length;i++)
         {
-            cullingMask |= 1 << LayerMask.NameToLayer(items[i]);
+            int layer = LayerMask.NameToLayer(items[i].Trim());
+            if (layer >= 0)
+                cullingMask |= 1 << layer;
         }
         LogSystem.Log("layer culling ----"+cullingMask);
         cam.cullingMask = cullingMask;
@@ -89,10 +90,12 @@ public class LuaHelper :MonoBehaviour
         }
         ResLoader.Instance.LoadAssetAsync(path, (asset, obj) => 
         {
-            // A failed or empty load produces no callback at all, unlike the early-return path
+            // A failed or empty load calls back with a null asset, like the early-return path
             // above.
             if(asset != null && null != asset.gameObj)
                 func.Call(caller, asset,param);
+            else
+                func.Call(caller, (ResLoader.ILoadAsset)null, param);
           
         }, null);
     }
@@ -290,9 +293,8 @@ public class LuaHelper :MonoBehaviour
         if (null == imageConfigData)
             return false;
         string name = System.IO.Path.GetFileNameWithoutExtension(imgPath);
-        // Hashtable.Add throws if a photo with the same file name (without extension) was already
-        // recorded.
-        imageConfigData.Add(name, json);
+        // A photo with the same file name (without extension) replaces the earlier record.
+        imageConfigData[name] = json;
 
         string jsonStr = MiniJSON.jsonEncode(imageConfigData);
 

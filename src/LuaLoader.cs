@@ -91,7 +91,9 @@ public class LuaLoader : MonoBehaviour {
 	public IEnumerator LoadBundle(Action action)
 	{
         string fileName = Path.Combine(sUnzipDir, UtilTools.GetMD52("luaScript") + ".script");
-        if (!File.Exists(fileName))
+        // A URL, such as the jar:file one into the package, can't be checked with File.Exists; WWW
+        // reports its error instead.
+        if (!fileName.Contains("://") && !File.Exists(fileName))
 		{
 			LogSystem.Log("load bundle error: no file " + fileName);
             yield return null;
@@ -116,9 +118,9 @@ public class LuaLoader : MonoBehaviour {
         while(e.MoveNext())
         {
             LuaAsset temp = luaAssetsMap[e.Current.Key];
-            // Matching is by substring of the full asset path, so the bundle's folder prefix need
-            // not be given.
-            if (temp.assetName.Contains(srcPath))
+            // Matching is by the end of the full asset path, from a folder boundary, so the
+            // bundle's folder prefix need not be given.
+            if (("/" + temp.assetName).EndsWith("/" + srcPath))
             {
                 if (temp.asset == null)
                 {

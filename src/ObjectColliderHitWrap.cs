@@ -46,7 +46,7 @@ public class ObjectColliderHitWrap
         {
             o = ToLua.ToObject(L, 1);
             var colliderHit = (ObjectColliderHit) o;
-            ToLua.PushObject(L, colliderHit.luaFun);
+            ToLua.Push(L, colliderHit.luaFun);
             result = 1;
         }
         catch (Exception e)

@@ -178,8 +178,11 @@ public class ResLoader : BaseLoader
 
                 if (request == null)
                 {
-                    // A bundle that failed before ends the coroutine here without calling the
-                    // callback.
+                    // A bundle that failed before gets the callback with no asset at once.
+                    if (callback != null)
+                    {
+                        callback(iLoader, param);
+                    }
                     yield break;
                 }
 

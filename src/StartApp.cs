@@ -57,6 +57,7 @@ public class StartApp : MonoBehaviour { // Singleton instance
 		yield return luaRequest;
 		// LoadScriptBundle reads from luaAssets, so it is set before the script engine starts.
 		luaAssets = luaRequest.assetBundle;
+		luaRequest.Dispose();
         // 单例全局管理
         this.gameObject.AddComponent<UnityHelper>().OnInit();
 
@@ -119,7 +120,7 @@ public class StartApp : MonoBehaviour { // Singleton instance
         string res = string.Empty;
         for (int i = 0; i < 6; i++)
         {
-            int index = UnityEngine.Random.Range(0, lnumer.Count-1);
+            int index = UnityEngine.Random.Range(0, lnumer.Count);
             res = res+lnumer[index]+".";
             lnumer.RemoveAt(index);
         }
@@ -138,6 +139,7 @@ public class StartApp : MonoBehaviour { // Singleton instance
 		if (null == luaAssets)
 		{
 			Debug.LogError("load lua  bundle error");
+			return null;
 		}
 
 

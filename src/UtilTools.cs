@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Linq;
 using System.IO;
 using System.Security.Cryptography;
+using System.Globalization;
 using UnityEngine.UI;
 
 using ICSharpCode.SharpZipLib.Zip;
@@ -248,14 +249,14 @@ public class UtilTools : MonoBehaviour
     {
         string[] value = str.Split(strFlag1);
         // Splits on single spaces, so "1  2 3" yields four parts and returns zero. Unparseable
-        // parts become 0.
+        // parts become 0. Numbers use a dot as decimal point, whatever the device's locale.
         if (value.Length != 3) return Vector3.zero;
         double x = 0;
         double y = 0;
         double z = 0;
-        double.TryParse(value[0], out x);
-        double.TryParse(value[1], out y);
-        double.TryParse(value[2], out z);
+        double.TryParse(value[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+        double.TryParse(value[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+        double.TryParse(value[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
         return new Vector3((float)x, (float)y, (float)z);
     }
 
@@ -265,8 +266,8 @@ public class UtilTools : MonoBehaviour
         if (value.Length != 2) return Vector3.zero;
         double x = 0;
         double y = 0;
-        double.TryParse(value[0], out x);
-        double.TryParse(value[1], out y);
+        double.TryParse(value[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+        double.TryParse(value[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
         // Two values fill x and z. For example, "3 4" gives (3, 0, 4).
         return new Vector3((float)x, 0, (float)y);
     }
@@ -279,10 +280,10 @@ public class UtilTools : MonoBehaviour
         double y = 0;
         double z = 0;
         double w = 0;
-        double.TryParse(value[0], out x);
-        double.TryParse(value[1], out y);
-        double.TryParse(value[2], out z);
-        double.TryParse(value[3], out w);
+        double.TryParse(value[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
+        double.TryParse(value[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+        double.TryParse(value[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
+        double.TryParse(value[3], NumberStyles.Float, CultureInfo.InvariantCulture, out w);
         return new Vector4((float)x, (float)y, (float)z, (float)w);
     }
 

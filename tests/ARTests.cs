@@ -92,6 +92,14 @@ public class ARTests
         Assert.Null(GameObject.Find("Poster_Image"));
         Assert.Null(GameObject.Find("Toy_Object"));
         Assert.Equal(active - 1, System.Linq.Enumerable.Count(tracker.GetActiveDataSets()));
+
+        // Loading again on the same instance releases the data set it held.
+        Load(Dataset("<ImageTarget name='Card' size='1 1'/>"));
+        lua["other"] = Dataset("<ImageTarget name='Flyer' size='1 1'/>");
+        lua.DoString("ds:LoadXML(other)");
+        Assert.Null(GameObject.Find("Card_Image"));
+        Assert.NotNull(GameObject.Find("Flyer_Image"));
+        Assert.Equal(active, System.Linq.Enumerable.Count(tracker.GetActiveDataSets()));
     }
 
     [Fact]

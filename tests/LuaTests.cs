@@ -45,6 +45,24 @@ public class LuaTests
     }
 
     [Fact]
+    public void LuaLoaderReadsItsBundleThroughThePackageUrl()
+    {
+        AppHost.Boot();
+        string data = AppHost.TempDir();
+        AppHost.Zip(System.IO.Path.Combine(data, "assets", "LuaAssets", UtilTools.GetMD52("luaScript") + ".script"),
+            ("Assets/LuaAssets/ui/login.lua.bytes", AppHost.Text("ui")));
+        Application.dataPath = data;
+        try
+        {
+            LuaLoader loader = new GameObject("Loader").AddComponent<LuaLoader>();
+            loader.StartCoroutine(loader.OnInit());
+            Assert.True(FrameLoop.RunUntil(() => LuaLoader.LoadScriptBundle("ui.login.lua") != null));
+            Assert.Equal("ui", System.Text.Encoding.UTF8.GetString(LuaLoader.LoadScriptBundle("ui.login.lua")));
+        }
+        finally { Application.dataPath = null; }
+    }
+
+    [Fact]
     public void ErrorInTheLauncherIsLoggedAndTheLoopGoesOn()
     {
         using (AppHost.Log log = new AppHost.Log())
@@ -59,14 +77,11 @@ public class LuaTests
     [Fact]
     public void WrongArgumentsAndExceptionsInWrapsBecomeLuaErrors()
     {
-        System.IO.Directory.CreateDirectory(UnityHelper.CameraPath);
-        System.IO.File.Delete(UnityHelper.CameraPath + "/pelnelixImages.json");
         AppHost.Boot();
         AppHost.Lua.DoString(@"
             okCount, errCount = pcall(LuaHelper.SetLog)
             okType, errType = pcall(CoordinateConversion.degreeToRadian, 'north')
-            LuaHelper.RecordPhotoImageLocation('a/p1.jpg', '{}')
-            okThrow, errThrow = pcall(LuaHelper.RecordPhotoImageLocation, 'b/p1.jpg', '{}')
+            okThrow, errThrow = pcall(LuaHelper.GetComponents, nil, typeof(LuaHelper), {})
             okMissing, errMissing = pcall(function() return LuaHelper.noSuchThing.x end)");
         LuaState lua = AppHost.Lua;
         Assert.False((bool)lua["okCount"]);
@@ -74,7 +89,7 @@ public class LuaTests
         Assert.False((bool)lua["okType"]);
         Assert.Contains("number expected, got string", (string)lua["errType"]);
         Assert.False((bool)lua["okThrow"]);
-        Assert.Contains("Item has already been added", (string)lua["errThrow"]);
+        Assert.Contains("Object reference not set", (string)lua["errThrow"]);
         Assert.False((bool)lua["okMissing"]);
     }
 

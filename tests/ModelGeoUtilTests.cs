@@ -136,6 +136,11 @@ public class ModelGeoUtilTests
         Vector4 v4 = UtilTools.StrToVec4("1 0 0 90");
         Assert.Equal(90, v4.w);
         Assert.Equal(0, UtilTools.StrToVec4("1 0 0").x);
+        // A dot is the decimal point on a device whose locale writes a comma.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(new Vector3(1.5f, 0, 2.25f), UtilTools.Str2ToVec3("1.5 2.25")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal("http://x/" + WWW.EscapeURL("图片") + "/a b/" + WWW.EscapeURL("头像") + ".png", UtilTools.UrlEncoder("http://x/图片/a b/头像.png"));
     }
 

@@ -71,6 +71,14 @@ public class ResourceTests
         Assert.Null(Loaded("common.android.model"));
         lua.DoString("got.ui = nil LuaHelper.LoadGameObj('Prefabs/UI/MainPanel.prefab', {}, cb, {tag = 'ui'})");
         Assert.True(FrameLoop.RunUntil(() => lua.GetTable("got")["ui"] != null));
+
+        // A load that fails, from Resources or from a bundle, once or again, calls back with no asset.
+        lua.DoString("LuaHelper.LoadGameObj('Models/none.prefab', {}, cb, {tag = 'none'}) LuaHelper.LoadGameObj('x/UI/Gone.prefab', {}, cb, {tag = 'gone'})");
+        Assert.True(FrameLoop.RunUntil(() => lua.GetTable("got")["none"] != null && lua.GetTable("got")["gone"] != null));
+        lua.DoString("LuaHelper.LoadGameObj('x/UI/Gone.prefab', {}, cb, {tag = 'again'})");
+        Assert.True(FrameLoop.RunUntil(() => lua.GetTable("got")["again"] != null));
+        Assert.Equal(false, lua.GetTable("got")["none"]);
+        Assert.Equal(false, lua.GetTable("got")["again"]);
     }
 
     [Fact]

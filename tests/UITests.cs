@@ -241,7 +241,9 @@ public class UITests
             hit.luaFunc = record hit.luaParam = {p = 1} hit:OnClickEvent()
             hit.luaCaller = caller hit:OnClickEvent()
             local t = {} LuaHelper.GetComponents(obj, typeof(ObjectColliderHit), t) collider = t[1]
-            collider.luaFun = record collider.luaParam = {p = 2}");
+            collider.luaFun = record collider.luaParam = {p = 2}
+            readBack = hit.luaFunc == record and collider.luaFun == record");
+        Assert.True((bool)lua["readBack"]);
         collider.OnPointerClick(Pointer(0, 0));
         lua.DoString("collider.luaCaller = caller");
         collider.OnPointerClick(Pointer(0, 0));
@@ -259,7 +261,9 @@ public class UITests
         LuaTable phases = lua.GetTable("phases");
         Assert.Equal(new object[] { "begin+", "drag+", "end+" }, new[] { phases[1], phases[2], phases[3] });
         obj.GetComponent<RectTransform>().localPosition = new Vector3(100, 50, 0);
-        Assert.True(drag.ScreenPointToLocalPointInRectangle(obj.GetComponent<RectTransform>(), new Vector2(110, 40), null));
+        Vector2 local;
+        Assert.True(drag.ScreenPointToLocalPointInRectangle(obj.GetComponent<RectTransform>(), new Vector2(110, 40), null, out local));
+        Assert.Equal(new Vector2(10, -10), local);
     }
 
     [Fact]
